@@ -41,7 +41,7 @@ namespace ObraDex.Admin
 
         public static OceanTheme NextTheme()
         {
-            Preset preset = Presets[Ran.Current.Next(0, Presets.Length - 1)];
+            Preset preset = Presets[Ran.Current.Next(0, Presets.Length)];
             // One twist is shared by surface, deep and light ray so the water layers stay
             // coordinated. Deep gets half the saturation twist and 0.4 of the value twist.
             float hueTwist = Ran.Current.Next(-9f, 9f);

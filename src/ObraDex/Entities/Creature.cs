@@ -38,7 +38,7 @@ public class Creature : Sprite
         Species = species;
         _frames = species.Frames;
         // The random start is the body's opening frame, spreading a shoal across its cycle.
-        _frameIndex = Ran.Current.Next(0, _frames.Length - 1);
+        _frameIndex = Ran.Current.Next(0, _frames.Length);
 
         // A touch of jitter each so a shoal's frames never tick over in unison.
         _secondsPerFrame = species.FramesPerSecond > 0

@@ -22,8 +22,8 @@ public class Prop : Sprite
     public Prop(Texture2D[] frames, float framesPerSecond, float swayAmount)
     {
         _frames = frames;
-        // The upper bound may exclude the last frame.
-        _frameIndex = Ran.Current.Next(0, frames.Length - 1);
+        // The opening frame may be any of them, the last included.
+        _frameIndex = Ran.Current.Next(0, frames.Length);
 
         // A non-positive rate turns animation off; the 0.8 to 1.25 jitter keeps props out of step
         // with each other.
