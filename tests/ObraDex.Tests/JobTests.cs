@@ -104,8 +104,9 @@ public class JobTests
     {
         var start = new ProcessStartInfo("xdotool", arguments) { RedirectStandardOutput = true };
         using Process xdotool = Process.Start(start);
-        string output = xdotool.StandardOutput.ReadToEnd();
-        xdotool.WaitForExit();
-        return output;
+        Task<string> output = xdotool.StandardOutput.ReadToEndAsync();
+        // A window that never shows must fail the test, not hang it.
+        if (!xdotool.WaitForExit(30000)) xdotool.Kill();
+        return output.Result;
     }
 }
