@@ -6,9 +6,9 @@ namespace ObraDex.Admin;
 public static class Global
 {
     /// <summary>Moves from `from` toward `to` by `amount`, 0 staying put and 1 arriving.</summary>
-    public static float Ease(float from, float to, float amount) => from + (to - from) * amount;
+    public static float Ease(float from, float to, float amount) => MathHelper.Lerp(from, to, amount);
 
-    public static Vector2 Ease(Vector2 from, Vector2 to, float amount) => from + (to - from) * amount;
+    public static Vector2 Ease(Vector2 from, Vector2 to, float amount) => Vector2.Lerp(from, to, amount);
 
     /// <summary>Octagonal estimate of the distance: the longer leg plus half the shorter. Exact
     ///  along an axis, so a one-pixel move gives 1; at most 12% long on a diagonal.</summary>
