@@ -119,10 +119,9 @@ public class ScreenSaver : Microsoft.Xna.Framework.Game
         // the previous state is a real reading, not the default.
         if (loadFrames >= LOAD_FRAMES_THRESH)
         {
-            // Only the first frame on which any key goes down counts, so a key already held from
-            // the previous frame does not trigger a second Exit.
-            if (_currentKeyboardState.GetPressedKeys().Length != 0
-                && _previousKeyboardState.GetPressedKeys().Length == 0)
+            // Only a key going down on this frame counts, so a key already held from the previous
+            // frame does not trigger a second Exit, nor hide another key pressed over it.
+            if (_currentKeyboardState.GetPressedKeys().Any(_previousKeyboardState.IsKeyUp))
             {
                 Exit();
             }
