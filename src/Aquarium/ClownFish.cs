@@ -76,11 +76,9 @@ namespace Aquarium
                     // If the way is clear, give the fish a little push
                     if (game.Scene.ScanLine(Position, destination, Length, this)) velocity = game.Random(8) / 100.0f + 0.1f;
 
-                    // The timer restarts at a random point up to half the interval, and the
-                    // interval itself becomes zero, so after the first move this block runs on
-                    // every later frame.
+                    // The timer restarts at a random point up to half the interval, so the next
+                    // move comes 2.5 to 5 seconds later.
                     hoverMoveTimer = game.Random((hoverMoveTime / 2));
-                    hoverMoveTime = 0;
                 }
 
                 Vector3 lastPos = Position;

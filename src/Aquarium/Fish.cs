@@ -577,9 +577,9 @@ namespace Aquarium
                     actual = actual + step;
                     currentTurnProgress[axis] += Math.Abs(step);
 
-                    if (Math.Abs(actual - wanted) < step)
+                    if (Math.Abs(actual - wanted) < Math.Abs(step))
                         wanted = actual;
-                    if (Math.Abs(actual - wanted)  > (pi2 * 2) - step)
+                    if (Math.Abs(actual - wanted)  > (pi2 * 2) - Math.Abs(step))
                         wanted = actual;
                     
                     if (currentTurnProgress[axis] > currentTurnAmount[axis] || wanted == actual)

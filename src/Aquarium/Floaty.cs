@@ -20,9 +20,9 @@ namespace Aquarium
 
 		private void RandomizeVelocity()
 		{
-			// Random direction, then speed 0 to 0.45 units per second in steps of 0.05; a zero
-			// vector from three 50s would give NaN on normalizing.
-			velocity = Vector3.Normalize(new Vector3((float)(game.Random(100) - 50), (float)(game.Random(100) - 50), (float)(game.Random(100) - 50)));
+			// Random direction, then speed 0 to 0.45 units per second in steps of 0.05; the
+			// half-step offset keeps the vector off zero, which would give NaN on normalizing.
+			velocity = Vector3.Normalize(new Vector3((float)(game.Random(100) - 49.5f), (float)(game.Random(100) - 49.5f), (float)(game.Random(100) - 49.5f)));
 			velocity *= (float)game.Random(10) / 20f;
 		}
 		private void RandomizePosition()

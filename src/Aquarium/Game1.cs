@@ -71,7 +71,7 @@ namespace Aquarium
         int step = 0;
         Color ColorMenu = new Color();
         Rectangle[] buttonsMenu;
-        int openLevel=14;
+        int openLevel=-1;
         Color Alpha = new Color(125, 125, 125, 125);
 
 
@@ -586,10 +586,9 @@ namespace Aquarium
                     {
                         // Enemies enter off-screen to the left, at x = -350.
                         NewFish(11 + lvl.enTip[level], -350, 350);
-                        // The addition builds on the old deadline as well as adding the current
-                        // time, so gaps between spawns grow. For example, with a delay of 10 and
-                        // the first spawn at 30 s, the next deadline is 30 + 30 + 10 = 70 s.
-                        p.enemyDelay += gameTime.TotalGameTime.TotalSeconds+lvl.enDelayNext[level];
+                        // The next deadline counts from now: with a delay of 10 and a spawn at
+                        // 30 s, the next one comes at 40 s.
+                        p.enemyDelay = gameTime.TotalGameTime.TotalSeconds+lvl.enDelayNext[level];
                     }
                 }//if(step>99)
 
@@ -867,7 +866,7 @@ namespace Aquarium
                                 // code for '0' is 48, so '0' means type 1 and '9' means type 10.
                                 int z = Convert.ToInt16(Obj_str[i])-47;
                                 int p=0;
-                                // Maps the fish type to a picture index: types 1–5 use sprite
+                                // Maps the fish type to a picture index: types 1–6 use sprite
                                 // frame (tip-1)*2, and type 9 uses sprite 12. The other types use
                                 // img_fish entries.
                                 if (z < 7) p = (z - 1) * 2;
@@ -876,7 +875,7 @@ namespace Aquarium
                                 else if (z == 9) p = 12;
                                 else if (z == 10) p = 4;
                                 else if (z == 11) p = 2;
-                                if (z < 6 || z == 9)// sprite
+                                if (z < 7 || z == 9)// sprite
                                 {
                                     spr[p].Draw(spriteBatch, x, y, 1, Color.White);
                                     y_msx = y + spr[p].h / 2;
@@ -1085,7 +1084,7 @@ namespace Aquarium
                 if (f[i].tip == 1 || f[i].tip==4)
                 {
                     float udlx = f[i].x + f[i].rx - (f[n].x + f[n].rx);
-                    float udly = f[i].y + f[i].rx - (f[n].y + f[n].ry);
+                    float udly = f[i].y + f[i].ry - (f[n].y + f[n].ry);
                     double langle2 = Math.Sqrt(udlx * udlx + udly * udly);
                     if (langle == 0 || langle > langle2)
                     {
@@ -1095,7 +1094,7 @@ namespace Aquarium
             }
             if (langle != 0)
             {
-                f[n].img_index = 14;
+                f[n].img_index = 12;
                 if (vx < 0) f[n].img_index++;
                 f[n].x += (float)((3 / langle) * vx);
                 f[n].y += (float)((3 / langle) * vy);

@@ -58,8 +58,6 @@ namespace Aquarium
             hideRnd.Y = game.Random(30) / 15.0f - 0.5f;
             hideRnd.Z = (float)game.Random(100) / 100.0f * -game.TankDepth * 0.25f;
             hidePos += hideRnd;
-            // Replaces the random Z just added, so every hidden item ends up at the same depth.
-            hidePos.Z = game.TankDepth * 0.25f;
             return hidePos;
         }
         /// <summary>

@@ -60,8 +60,9 @@ namespace Aquarium
 			Vector2 ratio = new Vector2((float)game.Width / 1920f, (float)game.Height / 1080f);
 			Rectangle drawRect = new Rectangle((int)((float)position.X*ratio.X), (int)((float)position.Y*ratio.Y), (int)((float)texture.Width*ratio.X), (int)((float)texture.Height*ratio.Y));
 
-			// Render sprite
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+			// Render sprite in Immediate mode, so the sway effect's shader stays set; the sprite is
+			// flushed at End, which must come before the pass ends.
+			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 			// The effect must expose SetDepth, SwayPhase and SwayAmount parameters; a missing name
 			// yields a null parameter here.
 			effect.Parameters["SetDepth"].SetValue(depth);
@@ -74,9 +75,9 @@ namespace Aquarium
 			Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
 			Game.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
 			spriteBatch.Draw(texture, drawRect, Color.White);
+			spriteBatch.End();
 			effect.CurrentTechnique.Passes[0].End();
 			effect.End();
-			spriteBatch.End();
 		}
 	}
 }

@@ -125,6 +125,8 @@ namespace Aquarium
             depthMap = new Byte[screen.Width,screen.Height];
             Color[] depthCols = new Color[screen.Width * screen.Height];
             mask.GetTexture().GetData(depthCols);
+            mask.Dispose();
+            d1.Dispose();
 
             for (int y = 0; y < screen.Height; y++)
                 for (int x = 0; x < screen.Width; x++)
@@ -430,7 +432,7 @@ namespace Aquarium
         public void Draw()
         {
             #region scenery
-            game.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            game.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
             
             screenEffect.Parameters["ScreenTexture"].SetValue(screen);
             screenEffect.Parameters["SetDepth"].SetValue(0);
@@ -444,10 +446,10 @@ namespace Aquarium
             base.Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
             base.Game.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
             game.SpriteBatch.Draw(scenery, new Rectangle(0,0,game.Width,game.Height), Color.White);
+            game.SpriteBatch.End();//render
                 
             screenEffect.CurrentTechnique.Passes[0].End();
             screenEffect.End();
-            game.SpriteBatch.End();//render
             foreach (Plant plant in plants)
                 plant.Draw();
             #endregion  

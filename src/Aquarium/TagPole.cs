@@ -21,6 +21,7 @@ namespace Aquarium
         SpriteFont font;
 
         bool noTag = true;
+        RenderTarget2D tag;
 
         int textWidth = 512;
         int textHeight = 128;
@@ -68,7 +69,8 @@ namespace Aquarium
 
                     noTag = false;
                     // 512, 128
-                    RenderTarget2D tag = new RenderTarget2D(game.GraphicsDevice, textWidth, textHeight, 1, SurfaceFormat.Color);
+                    if (tag != null) tag.Dispose();
+                    tag = new RenderTarget2D(game.GraphicsDevice, textWidth, textHeight, 1, SurfaceFormat.Color);
                     // The render target needs a depth buffer of its own size; the old one is put
                     // back afterwards.
                     DepthStencilBuffer newDepth = new DepthStencilBuffer(game.GraphicsDevice, tag.Width, tag.Height, game.GraphicsDevice.DepthStencilBuffer.Format);
@@ -94,6 +96,7 @@ namespace Aquarium
                     game.SpriteBatch.End();
                     Game.GraphicsDevice.SetRenderTarget(0, null);
                     Game.GraphicsDevice.DepthStencilBuffer = depth;
+                    newDepth.Dispose();
                     texture = tag.GetTexture();
                 }
             }
