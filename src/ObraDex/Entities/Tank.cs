@@ -185,8 +185,8 @@ public class Tank
 
     private void SeedParticles()
     {
-        Texture2D ring = Graphics.Current.SpritesByName["bubble-tiny"];
-        Texture2D filled = Graphics.Current.SpritesByName["bubble-tiny-fill"];
+        Texture2D ring = Graphics.Current.SpritesByName[SpriteLibrary.BubbleHollow];
+        Texture2D filled = Graphics.Current.SpritesByName[SpriteLibrary.BubbleFilled];
         Color bubbleTint = Color.Lerp(Color.White, _theme.SurfaceWater, 0.25f);
         Color moteTint = Color.Lerp(Color.White, _theme.LightRay, 0.40f);
         for (int i = 0; i < BUBBLE_COUNT; i++)
