@@ -313,10 +313,10 @@ public class Tank
         // pixel scale 5.4, base 1 and depth 0.5 give 4.59 before the 0.82 to 1.22 jitter.
         creature.Scale = _pixelScale * creature.Species.BaseScale * MathHelper.Lerp(0.55f, 1.15f, depth) * Ran.Current.Next(0.82f, 1.22f);
         creature.SpeedScale = creature.Species.SpeedFactor * MathHelper.Lerp(0.62f, 1.12f, depth) * Ran.Current.Next(0.85f, 1.18f);
-        Color nearTint = Color.Lerp(_theme.MidWater, _theme.SurfaceWater, 0.35f);
-        Color farTint = Palette.CreatureTint(0.22f, 0.86f, 1.06f);
+        Color waterTint = Color.Lerp(_theme.MidWater, _theme.SurfaceWater, 0.35f);
+        Color ownTint = Palette.CreatureTint(0.22f, 0.86f, 1.06f);
         // Far creatures take up to 40% of the water colour at depth 0, and near ones take none.
-        creature.Tint = Color.Lerp(farTint, nearTint, (1f - depth) * 0.40f);
+        creature.Tint = Color.Lerp(ownTint, waterTint, (1f - depth) * 0.40f);
         creature.Alpha = MathHelper.Lerp(0.78f, 1.0f, depth);
         creature.LifeSpan = Ran.Current.Next(75f, 240f);
     }
