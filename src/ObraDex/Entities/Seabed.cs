@@ -185,8 +185,8 @@ public class Seabed
                     // This fills a disc of the chosen radius. Pebbles overwrite the sand outright,
                     // and pixels outside the texture are dropped.
                     if (dy * dy + dx * dx > radius * radius) continue;
-                    int px = x + dy;
-                    int py = y + dx;
+                    int px = x + dx;
+                    int py = y + dy;
                     if (px >= 0 && px < width && py >= 0 && py < regionHeight)
                         pixels[py * width + px] = pebble;
                 }
