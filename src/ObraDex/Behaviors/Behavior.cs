@@ -52,13 +52,13 @@ public abstract class Behavior
 
 	protected bool UpdateExit( Creature creature, float elapsed, float speed )
 	{
-		var destination = new Vector2(
+		var exitVelocity = new Vector2(
 			_exitDirection * speed,
 			(float)Math.Sin( creature.Age * 0.7f ) * speed * 0.12f );
 
 		// Velocity eases toward the exit heading rather than snapping, so the turn away is
 		// gradual; the clamp keeps the blend at most 1 on long frames.
-		creature.Velocity = Global.Ease( creature.Velocity, destination, MathHelper.Clamp( 1.2f * elapsed, 0f, 1f ) );
+		creature.Velocity = Global.Ease( creature.Velocity, exitVelocity, MathHelper.Clamp( 1.2f * elapsed, 0f, 1f ) );
 		creature.Xpos += creature.Velocity.X * elapsed;
 		creature.Ypos += creature.Velocity.Y * elapsed;
 
