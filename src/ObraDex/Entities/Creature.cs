@@ -47,14 +47,14 @@ public class Creature : Sprite
 
         // Single-frame bodies have no animation to carry them, so their sway
         // runs wider; multi-frame swimmers keep a close, quick wriggle.
-        bool hasFrames = _frames.Length > 1;
+        bool multiFrame = _frames.Length > 1;
         _wigglePhase = Ran.Current.Next(0f, MathF.PI * 2f);
         _wiggleSpeed = Ran.Current.Next(2.2f, 4.6f);
-        _wiggleAmount = hasFrames ? Ran.Current.Next(0.010f, 0.030f) : Ran.Current.Next(0.030f, 0.065f);
+        _wiggleAmount = multiFrame ? Ran.Current.Next(0.010f, 0.030f) : Ran.Current.Next(0.030f, 0.065f);
 
         _beatPhase = Ran.Current.Next(0f, MathF.PI * 2f);
         _beatSpeed = Ran.Current.Next(3.6f, 7.2f);
-        _beatAmount = hasFrames ? Ran.Current.Next(0.006f, 0.018f) : Ran.Current.Next(0.020f, 0.045f);
+        _beatAmount = multiFrame ? Ran.Current.Next(0.006f, 0.018f) : Ran.Current.Next(0.020f, 0.045f);
 
         Tint = Color.White;
         Alpha = 1f;
