@@ -194,12 +194,12 @@ namespace ObraDex.Admin
         {
             // Falls back to any species both before Load and when no species has this locomotion,
             // so callers always get a creature even if it moves differently than asked.
-            if (_byLocomotion == null || !_byLocomotion.TryGetValue(locomotion, out var inMedium))
+            if (_byLocomotion == null || !_byLocomotion.TryGetValue(locomotion, out var withLocomotion))
             {
                 return RandomSpecies();
             }
 
-            return Ran.Current.Pick(inMedium);
+            return Ran.Current.Pick(withLocomotion);
         }
 
         // A random species that moves in tight packed schools.
