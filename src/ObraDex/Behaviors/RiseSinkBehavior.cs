@@ -71,11 +71,11 @@ public class RiseSinkBehavior : Behavior
 		creature.Xpos += _lateralSpeed * elapsed;
 		creature.Ypos += _verticalSpeed * elapsed;
 
-		var halfWidth = creature.HalfWidth + 8f;
+		var margin = creature.HalfWidth + 8f;
 
-		if ( creature.Xpos < halfWidth || creature.Xpos > Graphics.Current.ScreenWidth - halfWidth )
+		if ( creature.Xpos < margin || creature.Xpos > Graphics.Current.ScreenWidth - margin )
 		{
-			creature.Xpos = MathHelper.Clamp( creature.Xpos, halfWidth, Graphics.Current.ScreenWidth - halfWidth );
+			creature.Xpos = MathHelper.Clamp( creature.Xpos, margin, Graphics.Current.ScreenWidth - margin );
 			_lateralSpeed = -_lateralSpeed;
 		}
 
