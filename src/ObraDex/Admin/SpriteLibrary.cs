@@ -374,10 +374,8 @@ namespace ObraDex.Admin
             {
                 // Every minnow grade shares one size and speed; only the artwork differs, one file
                 // per grade from 0 to 15.
-                float scale = 0.7f;
-                float speed = 1.15f;
                 // Each grade needs its own name so that names stay unique for the facing lookup.
-                Creature($"minnow-{grade}", Locomotion.Fish, scale, speed, 0, true, $"8bit-fish-basic-{grade}");
+                Creature($"minnow-{grade}", Locomotion.Fish, 0.7f, 1.15f, 0, true, $"8bit-fish-basic-{grade}");
             }
 
             
