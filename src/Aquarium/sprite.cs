@@ -10,7 +10,7 @@ namespace Aquarium{
     /// </summary>
     class sprite{
         private Texture2D spr;
-        public int colons;
+        public int columns;
         public int w;
         public int h;
         public int c_sprite;
@@ -19,26 +19,26 @@ namespace Aquarium{
 			h=h_;
 			w=w_;
 			// Whole frames per row. Any leftover pixels on the right are never drawn.
-			colons=spr.Width/w;
+			columns=spr.Width/w;
             // This is the index of the last frame. For a 256x128 sheet with 64x64 frames:
             // 4*128/64-1 = 7.
-            c_sprite=colons * spr.Height / h - 1;
+            c_sprite=columns * spr.Height / h - 1;
         }
 		/// <summary>
 		/// A transp of 0 draws the frame opaque. Any other value scales all four channels equally.
 		/// </summary>
 		public void Draw(SpriteBatch s,int x,int y,int index,byte transp){
             if (transp == 0)
-			    s.Draw(spr,new Rectangle(x,y,w,h),new Rectangle(index%colons*w,index/colons*h,w,h),Color.White);
+			    s.Draw(spr,new Rectangle(x,y,w,h),new Rectangle(index%columns*w,index/columns*h,w,h),Color.White);
             else
-                s.Draw(spr, new Rectangle(x, y, w, h), new Rectangle(index % colons * w, index / colons * h, w, h), new Color(transp,transp,transp,transp));
+                s.Draw(spr, new Rectangle(x, y, w, h), new Rectangle(index % columns * w, index / columns * h, w, h), new Color(transp,transp,transp,transp));
 		}
         /// <summary>
         /// Same frame lookup as the byte overload, but with any tint colour.
         /// </summary>
         public void Draw(SpriteBatch s, int x, int y, int index, Color c)
         {
-            s.Draw(spr, new Rectangle(x, y, w, h), new Rectangle(index % colons * w, index / colons * h, w, h),  c);
+            s.Draw(spr, new Rectangle(x, y, w, h), new Rectangle(index % columns * w, index / columns * h, w, h),  c);
         }
     }
 }
