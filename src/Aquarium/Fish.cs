@@ -486,21 +486,21 @@ namespace Aquarium
         /// </summary>
         private void Rotate(ref float wanted, ref float actual, float dt, int axis)
         {
-            float pi2 = (float) Math.PI;
+            float pi = (float) Math.PI;
 
             // We want to keep rotations between 0 and 2 PI
-            if (wanted > pi2 * 2)
-                wanted = wanted - (pi2 * 2);
+            if (wanted > pi * 2)
+                wanted = wanted - (pi * 2);
             if (wanted < 0)
-                wanted = wanted + (pi2 * 2);
-            if (actual > pi2 * 2)
-                actual = actual - (pi2 * 2);
+                wanted = wanted + (pi * 2);
+            if (actual > pi * 2)
+                actual = actual - (pi * 2);
             if (actual < 0)
-                actual = actual + (pi2 * 2);
+                actual = actual + (pi * 2);
 
             // If we are within 3 get right there ... I know it's far but for some reason it fixes
             // a lot of jitter problems. LIke 2+ fish turning at high speeds
-            if (Math.Abs(actual - wanted) < 0.03 || Math.Abs(actual - wanted) > (pi2 * 2) - 0.03)
+            if (Math.Abs(actual - wanted) < 0.03 || Math.Abs(actual - wanted) > (pi * 2) - 0.03)
                 wanted = actual;
 
             if (actual == wanted)
@@ -517,9 +517,9 @@ namespace Aquarium
                     float direction = 0;
 
                     // A difference over π means going the other way round is shorter.
-                    if (wanted - actual > pi2)
+                    if (wanted - actual > pi)
                         direction = -1;
-                    else if (wanted - actual < -pi2)
+                    else if (wanted - actual < -pi)
                         direction = 1;
                     else if (wanted > actual)
                         direction = 1;
@@ -579,7 +579,7 @@ namespace Aquarium
 
                     if (Math.Abs(actual - wanted) < Math.Abs(step))
                         wanted = actual;
-                    if (Math.Abs(actual - wanted)  > (pi2 * 2) - Math.Abs(step))
+                    if (Math.Abs(actual - wanted)  > (pi * 2) - Math.Abs(step))
                         wanted = actual;
                     
                     if (currentTurnProgress[axis] > currentTurnAmount[axis] || wanted == actual)
