@@ -107,9 +107,9 @@ namespace Aquarium
             RenderTarget2D mask = new RenderTarget2D(game.GraphicsDevice, screen.Width, screen.Height, 1, SurfaceFormat.Color);
             // The mask is drawn with a depth buffer sized to the screen image; the device's own
             // buffer is swapped out here and restored once the render target is released.
-            DepthStencilBuffer d1 = new DepthStencilBuffer(game.GraphicsDevice, screen.Width, screen.Height, base.Game.GraphicsDevice.DepthStencilBuffer.Format);
-            DepthStencilBuffer d2 = base.Game.GraphicsDevice.DepthStencilBuffer;
-            base.Game.GraphicsDevice.DepthStencilBuffer = d1;
+            DepthStencilBuffer newDepth = new DepthStencilBuffer(game.GraphicsDevice, screen.Width, screen.Height, base.Game.GraphicsDevice.DepthStencilBuffer.Format);
+            DepthStencilBuffer oldDepth = base.Game.GraphicsDevice.DepthStencilBuffer;
+            base.Game.GraphicsDevice.DepthStencilBuffer = newDepth;
             base.Game.GraphicsDevice.SetRenderTarget(0, mask);
 
             // Blending is off so the red channel reaches the mask unchanged and can serve as raw
@@ -120,13 +120,13 @@ namespace Aquarium
 
             // The render target must be released before GetTexture is read back.
             base.Game.GraphicsDevice.SetRenderTarget(0, null);
-            base.Game.GraphicsDevice.DepthStencilBuffer = d2;
+            base.Game.GraphicsDevice.DepthStencilBuffer = oldDepth;
 
             depthMap = new Byte[screen.Width,screen.Height];
             Color[] depthCols = new Color[screen.Width * screen.Height];
             mask.GetTexture().GetData(depthCols);
             mask.Dispose();
-            d1.Dispose();
+            newDepth.Dispose();
 
             for (int y = 0; y < screen.Height; y++)
                 for (int x = 0; x < screen.Width; x++)
